@@ -66,7 +66,12 @@ public class HealthController : MonoBehaviour
 
     public void TakeDamages(float amount, Vector3 direction)
     {
-        // Health is not clamped and can go below zero. Each hit at or below zero calls Die again.
+        // Health is not clamped and can go below zero. A fighter already knocked out takes no more
+        // hits, so Die runs once.
+        if (_currentHealth <= 0)
+        {
+            return;
+        }
         _currentHealth -= amount;
         Bump(direction);
         Hitflash();

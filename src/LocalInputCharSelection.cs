@@ -95,8 +95,8 @@ public class LocalInputCharSelection : MonoBehaviour
         switch (_inputs.user.index)
         {
             case 0:
-                // Only slots 0 and 3 hide a disconnected placeholder, using player1Disconnected
-                // and player2Disconnected respectively.
+                // Slots 0 and 1 hide their disconnected placeholders, player1Disconnected and
+                // player2Disconnected.
                 MainMenu.Instance.player1Disconnected.SetActive(false);
                 MainMenu.Instance.player1.SetActive(true);
                 MainMenu.Instance.IsReadyP1 = false;
@@ -105,6 +105,7 @@ public class LocalInputCharSelection : MonoBehaviour
                 Team = 1;
                 break;
             case 1:
+                MainMenu.Instance.player2Disconnected.SetActive(false);
                 MainMenu.Instance.player2.SetActive(true);
                 MainMenu.Instance.IsReadyP2 = false;
                 Team = 2;
@@ -115,7 +116,6 @@ public class LocalInputCharSelection : MonoBehaviour
                 Team = 2;
                 break;
             case 3:
-                MainMenu.Instance.player2Disconnected.SetActive(false);
                 MainMenu.Instance.player4.SetActive(true);
                 MainMenu.Instance.IsReadyP4 = false;
                 Team = 2;

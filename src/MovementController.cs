@@ -123,9 +123,8 @@ public class MovementController : MonoBehaviour
             else
             {
                 anim.transform.up = Vector3.up;
-                // Integer Random.Range(-1, 1) yields only -1 or 0, so idle drift pulls toward down
-                // or left.
-                _rb.velocity = Vector2.Lerp(_rb.velocity, new Vector2(Random.Range(-1, 1), Random.Range(-1, 1)), 0.2f);
+                // Float Random.Range(-1f, 1f) drifts every way while idle.
+                _rb.velocity = Vector2.Lerp(_rb.velocity, new Vector2(Random.Range(-1f, 1f), Random.Range(-1f, 1f)), 0.2f);
             }
             // After flyingDuration seconds of fixed steps flying ends and input resumes.
             _flyingCounter += Time.deltaTime;

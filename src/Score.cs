@@ -128,7 +128,7 @@ public class Score : MonoBehaviour
                 // character entry, with fire, water, earth and wind at list indices 0 to 3.
                 for (int i = 0; i < team1.Count; i++)
                 {
-                    var ac = team1[i].GetComponentInChildren<AbilityController>();
+                    var ac = team1[i].GetComponentInChildren<AbilityController>(true);
                     if (ac.GetComponent<FireAbilityController>())
                     {
                         if (i == 0)
@@ -268,7 +268,7 @@ public class Score : MonoBehaviour
                 
                 for (int i = 0; i < team2.Count; i++)
                 {
-                    var ac = team2[i].GetComponentInChildren<AbilityController>();
+                    var ac = team2[i].GetComponentInChildren<AbilityController>(true);
                     if (ac.GetComponent<FireAbilityController>())
                     {
                         if (i == 0)
@@ -323,11 +323,9 @@ public class Score : MonoBehaviour
                     }
                 }
                 
-                // Unlike the losers' lookup in the team 1 case, this search skips inactive
-                // children, so a deactivated fighter yields no controller here.
                 for (int i = 0; i < team1.Count; i++)
                 {
-                    var ac = team1[i].GetComponentInChildren<AbilityController>();
+                    var ac = team1[i].GetComponentInChildren<AbilityController>(true);
                     if (ac.GetComponent<FireAbilityController>())
                     {
                         if (i == 0)
@@ -390,13 +388,13 @@ public class Score : MonoBehaviour
         // against fresh counts.
         for (int i = 0; i < team1.Count; i++)
         {
-            var ac = team1[i].GetComponentInChildren<AbilityController>();
+            var ac = team1[i].GetComponentInChildren<AbilityController>(true);
             Destroy(ac.gameObject);
         }
         team1.Clear();
         for (int i = 0; i < team2.Count; i++)
         {
-            var ac = team2[i].GetComponentInChildren<AbilityController>();
+            var ac = team2[i].GetComponentInChildren<AbilityController>(true);
             Destroy(ac.gameObject);
         }
         team2.Clear();
