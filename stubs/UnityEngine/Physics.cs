@@ -82,12 +82,13 @@ namespace UnityEngine
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
                 Collider own = body.GetComponent<Collider>();
+                Collider[] solids = own && !own.isTrigger ? colliders.Where(c => !c.isTrigger && Collides(own, c)).ToArray() : new Collider[0];
                 Vector3 velocity = body.velocity;
                 for (int axis = 0; axis < 2; axis++)
                 {
                     float move = velocity[axis] * Time.deltaTime;
                     bool blocked = false;
-                    foreach (Collider other in colliders.Where(c => own && !own.isTrigger && !c.isTrigger && Collides(own, c)))
+                    foreach (Collider other in solids)
                     {
                         int across = 1 - axis;
                         if (Math.Abs(own.Center[across] - other.Center[across]) >= own.Half[across] + other.Half[across] - Epsilon)
@@ -118,7 +119,6 @@ namespace UnityEngine
                 body.velocity = velocity;
             }
 
-            colliders = Object.FindObjectsOfType<Collider>();
             var contacts = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Length; i++)
             {
