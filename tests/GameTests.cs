@@ -46,7 +46,7 @@ public class GameTests
         Assert.Equal(choice.team1Color, menu.player2Frame.color);
         Assert.Equal(choice.team2Color, menu.player3Frame.color);
 
-        host.Run("join\nwait 0.1\njoin\nwait 0.1");
+        host.Run("join\njoin\nwait 0.1");
         Assert.Equal(4, host.scene.joining.playerCount);
         Assert.True(menu.player4.activeSelf);
     }

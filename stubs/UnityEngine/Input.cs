@@ -55,14 +55,16 @@ namespace UnityEngine.InputSystem
     public class PlayerInputManager : MonoBehaviour
     {
         public GameObject playerPrefab;
+        public int maxPlayerCount = -1;
         private bool _joiningDisabled;
 
         public int playerCount => FindObjectsOfType<PlayerInput>().Length;
 
-        // Instantiates the player prefab with the lowest user index that no active PlayerInput holds.
+        // Instantiates the player prefab with the lowest user index that no active PlayerInput holds,
+        // unless maxPlayerCount players (when it is not negative) have joined already.
         public void JoinPlayer()
         {
-            if (_joiningDisabled || !gameObject.activeInHierarchy)
+            if (_joiningDisabled || !gameObject.activeInHierarchy || (maxPlayerCount >= 0 && playerCount >= maxPlayerCount))
             {
                 return;
             }
