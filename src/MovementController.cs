@@ -80,6 +80,7 @@ public class MovementController : MonoBehaviour
         _controllerManager = GetComponent<ControllerManager>();
         target = Instantiate(_mover, transform.position, Quaternion.identity);
         _rb = target.GetComponent<Rigidbody>();
+        target.AddComponent<MoverCollision>().follower = this;
     }
 
     private void Start()
@@ -194,9 +195,9 @@ public class MovementController : MonoBehaviour
         }
     }
 
-    private void OnCollisionEnter(Collision collision)
+    public void OnCollisionEnter(Collision collision)
     {
-        // Any collision counts as landing, including walls or ceilings.
+        // Any collision of the mover counts as landing, including walls or ceilings.
         _isGrounded = true;
     }
 

@@ -130,9 +130,10 @@ namespace UnityEngine
                         continue;
                     }
                     contacts.Add((a, b));
-                    if (!_contacts.Contains((a, b)))
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    // As in Unity, two solid colliders with no rigidbody on either report no collision.
+                    if (!_contacts.Contains((a, b)) && (trigger || a.GetComponent<Rigidbody>() || b.GetComponent<Rigidbody>()))
                     {
-                        bool trigger = a.isTrigger || b.isTrigger;
                         foreach (Component component in a.gameObject.components.ToArray())
                         {
                             Engine.Send(component, trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? b : new Collision());
