@@ -47,9 +47,9 @@ public class FireAbilityController : AbilityController
                 _heavyProjectileInstance.transform.localScale = Vector3.Lerp(Vector3.zero, Vector3.one, _currentHeavyAttackHoldTime / _heavyAttackHoldTime);
             }
 
-            // The aura pops at full size. _fireAuraCasted stays true, so no new aura appears until
-            // release.
-            if (_currentHeavyAttackHoldTime >= _heavyAttackHoldTime)
+            // The aura pops once, at full size. _fireAuraCasted stays true, so no new aura appears
+            // until release.
+            if (_heavyProjectileInstance != null && _currentHeavyAttackHoldTime >= _heavyAttackHoldTime)
             {     
                 audio.clip = _firePop;
                 audio.Play();

@@ -240,7 +240,8 @@ public class MainMenu : MonoBehaviour
                 _countdown.text = Mathf.CeilToInt(_currentStartCountdown).ToString();
                 _banner.SetActive(true);
    
-                // The countdown sound object is enabled once, when 3 seconds or less remain.
+                // The countdown sound object is enabled when 3 seconds or less remain, and disabled
+                // again when the countdown is reset.
                 if(!_countdownSound.activeInHierarchy && _currentStartCountdown <= 3)
                 {
                     _countdownSound.SetActive(true);
@@ -249,6 +250,7 @@ public class MainMenu : MonoBehaviour
             else if(_currentStartCountdown != _startCountdown)
             {
                 _banner.SetActive(false);
+                _countdownSound.SetActive(false);
                 _currentStartCountdown = _startCountdown;
             }
 
