@@ -47,7 +47,7 @@ public class MovementController : MonoBehaviour
             {
                 // Blocking input also zeroes velocity so the mover stops at once instead of
                 // drifting.
-                _rb.velocity = new Vector3(0, 0, 0);
+                _rb.velocity = Vector3.zero;
             }
         }
     }
@@ -61,7 +61,7 @@ public class MovementController : MonoBehaviour
             _blockInputsExceptHeavyAttack = value;
             if (_blockInputsExceptHeavyAttack)
             {
-                _rb.velocity = new Vector3(0, 0, 0);
+                _rb.velocity = Vector3.zero;
             }
         }
     }
