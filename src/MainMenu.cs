@@ -21,21 +21,21 @@ public class MainMenu : MonoBehaviour
     {
         get
         {
-            MainMenu[] _instances = FindObjectsOfType<MainMenu>();
+            MainMenu[] instances = FindObjectsOfType<MainMenu>();
 
-            if (_instances.Length == 0)
+            if (instances.Length == 0)
             {
                 Debug.LogError("There are no MainMenu running in the scene, please add one");
                 return null;
             }
-            else if (_instances.Length > 1)
+            else if (instances.Length > 1)
             {
                 Debug.LogError("There are more than one MainMenu running in the scene, please keep only one");
                 return null;
             }
             else
             {
-                _instance = _instances[0];
+                _instance = instances[0];
                 return _instance;
             }
         }

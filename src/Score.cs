@@ -38,19 +38,19 @@ public class Score : MonoBehaviour
     {
         get
         {
-            var manager = FindObjectsOfType<Score>();
-            if (manager.Length == 0)
+            var instances = FindObjectsOfType<Score>();
+            if (instances.Length == 0)
             {
                 Debug.LogError("There are no Score running in the scene, please add one");
                 return null;
             }
-            else if (manager.Length > 1)
+            else if (instances.Length > 1)
             {
                 Debug.LogError("There are more than one Score running in the scene, please keep only one");
                 return null;
             }
 
-            _instance = manager[0];
+            _instance = instances[0];
             return _instance;
         }
     }
