@@ -79,8 +79,7 @@ public class Projectile : AbilityBehaviour
         }
         // Rotates the velocity by twice the angle around Z, keeping the speed and mirroring the
         // direction in the XY plane.
-        Vector3 newOrientation = Quaternion.Euler(0, 0, -signedAngle * 2) * _rb.velocity;
-        _rb.velocity = newOrientation;
+        _rb.velocity = Quaternion.Euler(0, 0, -signedAngle * 2) * _rb.velocity;
     }
 
     /// <summary>
@@ -189,8 +188,7 @@ public class Projectile : AbilityBehaviour
             proj.GetComponent<AbilityBehaviour>().team = team;
             proj.GetComponent<AbilityBehaviour>().caster = caster;
             // Three shots at -45, 0 and +45 degrees around the projectile's current direction.
-            Vector3 newOrientation = Quaternion.Euler(0, 0, -45 + 45 * i) * _rb.velocity;
-            proj.GetComponent<Rigidbody>().velocity = newOrientation;
+            proj.GetComponent<Rigidbody>().velocity = Quaternion.Euler(0, 0, -45 + 45 * i) * _rb.velocity;
         }
     }
 
@@ -258,8 +256,7 @@ public class Projectile : AbilityBehaviour
             proj.GetComponent<AbilityBehaviour>().caster = caster;
             // The fan of three is aimed along the caster's facing (anim up) at the projectile's
             // speed, not along the projectile's path.
-            Vector3 newOrientation = Quaternion.Euler(0, 0, -45 + 45 * i) * hitAbility.caster.anim.transform.up * _rb.velocity.magnitude;
-            proj.GetComponent<Rigidbody>().velocity = newOrientation;
+            proj.GetComponent<Rigidbody>().velocity = Quaternion.Euler(0, 0, -45 + 45 * i) * hitAbility.caster.anim.transform.up * _rb.velocity.magnitude;
         }
     }
 

@@ -21,8 +21,7 @@ public class ZigZag : AbilityBehaviour
     /// </summary>
     void Start()
     {
-        var directionZig = Quaternion.Euler(0,0,-_angle)*_rb.velocity;
-        _rb.velocity = directionZig;
+        _rb.velocity = Quaternion.Euler(0,0,-_angle)*_rb.velocity;
     }
     void LateUpdate()
     {
@@ -31,8 +30,7 @@ public class ZigZag : AbilityBehaviour
         if (_counter >= _period)
         {
             _counter = 0;
-            var directionZig = Quaternion.Euler(0,0,_angle*2)*_rb.velocity;
-            _rb.velocity = directionZig;
+            _rb.velocity = Quaternion.Euler(0,0,_angle*2)*_rb.velocity;
             // Flipping the sign makes the next swing go back the other way.
             _angle = -_angle;
         }
